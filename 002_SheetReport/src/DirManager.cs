@@ -60,9 +60,9 @@ namespace Sheet.Report
         {
             switch (RT)
             {
-                case ReportType.Short:
+                case ReportType.Краткая:
                     return CreateDir(root_path, dbz_path, DirName, DirManager.DirName.SHORT);
-                case ReportType.FullNew:
+                case ReportType.Полная:
                     return CreateDir(root_path, dbz_path, DirName, DirManager.DirName.FULL);
                 default:
                     return null;

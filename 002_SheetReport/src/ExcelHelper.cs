@@ -324,9 +324,9 @@ namespace Sheet.Report
         /// are narrower than the name length plus 6. Any other report type always sets the column
         /// width to 10.
         /// </summary>
-        public static void WriteElName(Excel._Worksheet _ws, int _ir, int _ic, MeasurmentElement el, ReportType RT = ReportType.RS)
+        public static void WriteElName(Excel._Worksheet _ws, int _ir, int _ic, MeasurmentElement el, ReportType RT = ReportType.Краткая)
         {
-            if (RT == ReportType.RG)
+            if (RT == ReportType.Полная)
             {
                 double wid = _ws.Columns[_ic].ColumnWidth;
                 double wid1 = _ws.Columns[_ic + 1].ColumnWidth;

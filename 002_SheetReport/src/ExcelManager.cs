@@ -233,10 +233,10 @@ namespace Sheet.Report
 
             switch (RT)
             {
-                case ReportType.Вертикальный:
+                case ReportType.Краткая:
                     CreateReportItogVertical(substation, FilePath, true);
                     break;
-                case ReportType.Горизонтальный:
+                case ReportType.Полная:
                     CreateReportItogFull(substation, FilePath, true);
                     break;
 
@@ -482,8 +482,8 @@ namespace Sheet.Report
 
                 // Both result folders are derived from the first substation's dbz_path, so every
                 // substation in the list is assumed to belong to the same database.
-                DirectoryInfo diRTfull = DirManager.CreateDir(m_ROOT, substations[0].dbz_path, "Ведомость ПС (Результат)", ReportType.Горизонтальный);
-                DirectoryInfo diRTvertical = DirManager.CreateDir(m_ROOT, substations[0].dbz_path, "Ведомость ПС (Результат)", ReportType.Вертикальный);
+                DirectoryInfo diRTfull = DirManager.CreateDir(m_ROOT, substations[0].dbz_path, "Ведомость ПС (Результат)", ReportType.Полная);
+                DirectoryInfo diRTvertical = DirManager.CreateDir(m_ROOT, substations[0].dbz_path, "Ведомость ПС (Результат)", ReportType.Краткая);
 
                 _excelAppl = new Application
                 {
@@ -544,10 +544,10 @@ namespace Sheet.Report
 
                     switch (substations[i].Report)
                     {
-                        case ReportType.Горизонтальный:
+                        case ReportType.Полная:
                             FilePath = Path.Combine(diRTfull.FullName, $"{substations[i].Name}{".xlsx"}");
                             break;
-                        case ReportType.Вертикальный:
+                        case ReportType.Краткая:
                             FilePath = Path.Combine(diRTvertical.FullName, $"{substations[i].Name}{".xlsx"}");
                             break;
                        
@@ -779,13 +779,13 @@ namespace Sheet.Report
                 // The start cell and the count of values per busbar depend on the layout. The
                 // vertical layout reads substation.hours.Count() values from D6, and the
                 // horizontal layout reads 24 values from B8.
-                if (substation.Report == ReportType.Вертикальный)
+                if (substation.Report == ReportType.Краткая)
                 {
                     iRow = 6;
                     iCol = 4;
                     size = substation.hours.Count();
                 }
-                else if (substation.Report == ReportType.Горизонтальный)
+                else if (substation.Report == ReportType.Полная)
                 {
                     iRow = 8;
                     iCol = 2;
@@ -815,7 +815,7 @@ namespace Sheet.Report
                         // In the vertical layout each busbar takes one header row plus one row per
                         // item that is not a Connection. In the horizontal layout it takes
                         // ExcelHelper.Wide(busbar) columns.
-                        if (substation.Report == ReportType.Вертикальный)
+                        if (substation.Report == ReportType.Краткая)
                             iRow += busbar.Container.Count + 1 - busbar.Container.Where(x => x is Connection).Count();
                         else
                             iCol += ExcelHelper.Wide(busbar);

@@ -24,11 +24,11 @@ namespace Sheet.Report
 		/// <param name="_ic">колонка</param>
 		/// <param name="RT">тип отчета</param>
 		/// <returns>следующую строку</returns>
-		private int CalcTransformerNeb(PowerTransformer tr, Int32 hours_count, _Worksheet ws, Int32 _ir, Int32 _ic = 0, ReportType RT = ReportType.Row)
+		private int CalcTransformerNeb(PowerTransformer tr, Int32 hours_count, _Worksheet ws, Int32 _ir, Int32 _ic = 0, ReportType RT = ReportType.Краткая)
 		{
-			int i = (RT == ReportType.Row) ? _ir : _ic;
+			int i = (RT == ReportType.Краткая) ? _ir : _ic;
 			// A Column report always covers 24 hours, whatever count the caller passes.
-			hours_count = (RT == ReportType.Row) ? hours_count : 24;
+			hours_count = (RT == ReportType.Краткая) ? hours_count : 24;
 
 			if (tr == null) return 0;
 			if (tr.Container == null) return 0;
@@ -66,7 +66,7 @@ namespace Sheet.Report
 						// Row formula: winding cell minus busbar cell. If the winding reads column
 						// C, row 5 and the busbar reads column H, row 5, the result is "=C5-H5".
 						string a = "=" + Globals.ColChar(WT.Exc_Pos.get_ic_I(RT, j)) + WT.Exc_Pos.get_ir(RT, j) + "-" + Globals.ColChar(WT.Busbar.Exc_Pos.get_ic_I(RT, j)) + WT.Busbar.Exc_Pos.get_ir(RT, j);
-						if (RT == ReportType.Column)
+						if (RT == ReportType.Полная)
 						{
 							string t = WT.Busbar.calc_sum_formula(eCalcType.nebalansI, RT)[j];
 							// The busbar sum formula starts with "="; dropping that first
@@ -95,7 +95,7 @@ namespace Sheet.Report
 						string ff = "";
 
 						ff = "=" + Globals.ColChar(WT.get_ic_P(RT, j)) + WT.get_ir_I(RT, j) + "-" + Globals.ColChar(WT.Busbar.Exc_Pos.get_ic_I(RT, j) + 1) + WT.Busbar.Exc_Pos.get_ir(RT, j);
-						if (RT == ReportType.Column)
+						if (RT == ReportType.Полная)
 						{
 							string t = WT.Busbar.calc_sum_formula(eCalcType.nebalansP, RT)[j];
 							t = (String.IsNullOrEmpty(t)) ? "" : t.Substring(1, t.Length - 1);
@@ -122,7 +122,7 @@ namespace Sheet.Report
 						string ff = "";
 
 						ff = "=" + Globals.ColChar(WT.get_ic_Q(RT, j)) + WT.get_ir_I(RT, j) + "-" + Globals.ColChar(WT.Busbar.Exc_Pos.get_ic_I(RT, j) + 2) + WT.Busbar.Exc_Pos.get_ir(RT, j);
-						if (RT == ReportType.Column)
+						if (RT == ReportType.Полная)
 						{
 							string t = WT.Busbar.calc_sum_formula(eCalcType.nebalansQ, RT)[j];
 							t = (String.IsNullOrEmpty(t)) ? "" : t.Substring(1, t.Length - 1);
@@ -140,7 +140,7 @@ namespace Sheet.Report
 				cct.P = (WT.Busbar.nb_P.Count == 0) ? WT.P : WT.Busbar.nb_P;
 				cct.Q = (WT.Busbar.nb_Q.Count == 0) ? WT.Q : WT.Busbar.nb_Q;
 
-                if (RT == ReportType.Column)
+                if (RT == ReportType.Полная)
                 {
                     cct.ExistI = WT.ExistI;
                     cct.ExistP = WT.ExistP;
@@ -148,7 +148,7 @@ namespace Sheet.Report
                 }
 
 				WriteCheckCalcData(ws, ref _ir, ref _ic, hours_count, cct, RT);
-				i = (RT == ReportType.Row) ? _ir : _ic;
+				i = (RT == ReportType.Краткая) ? _ir : _ic;
 			}
 			return i;
 		}
@@ -164,7 +164,7 @@ namespace Sheet.Report
 		/// <param name="_ir">строка</param>
 		/// <param name="_ic">колонка</param>
 		/// <param name="RT">тип выгрузки</param>
-		private void CorrectionTransformerNeb(PowerTransformer tr1, PowerTransformer tr2, Int32 hours_count, _Worksheet ws, Int32 _ir, Int32 _ic = 0, ReportType RT = ReportType.Row)
+		private void CorrectionTransformerNeb(PowerTransformer tr1, PowerTransformer tr2, Int32 hours_count, _Worksheet ws, Int32 _ir, Int32 _ic = 0, ReportType RT = ReportType.Краткая)
 		{
 			// For each pair of windings whose busbars have the same rating, an hour where one
 			// winding reads zero and the other does not has its imbalance moved to the reading
@@ -269,9 +269,9 @@ namespace Sheet.Report
 		/// <param name="_ic">колонка</param>
 		/// <param name="RT">тип отчета</param>
 		/// <returns>строка или колонка для последующего расчета</returns>
-		private Int32 CalcBreakers(Substation subst, _Worksheet ws, Int32 _ir, Int32 _ic = 0, ReportType RT = ReportType.Row)
+		private Int32 CalcBreakers(Substation subst, _Worksheet ws, Int32 _ir, Int32 _ic = 0, ReportType RT = ReportType.Краткая)
 		{
-			int i = (RT == ReportType.Row) ? _ir : _ic;
+			int i = (RT == ReportType.Краткая) ? _ir : _ic;
 			int ir = _ir, ic = _ic;
 			foreach (var vl in subst.Container)
 			{
@@ -284,10 +284,10 @@ namespace Sheet.Report
 						bool ch = false;
 						switch (RT)
 						{
-							case ReportType.Row:
+							case ReportType.Краткая:
 								ch = ReadData(ws, ir, ic, subst.hours_count, (MeasurmentElement)b);
 								break;
-							case ReportType.Column:
+							case ReportType.Полная:
 								// Column reports always read 24 hours for breakers.
 								ch = ReadData2(ws, ir, ic, 24, b);
 								break;
@@ -305,11 +305,11 @@ namespace Sheet.Report
 						// its own slot in the layout.
 						switch (RT)
 						{
-							case ReportType.Row:
+							case ReportType.Краткая:
 								ir++;
 								i = ir;
 								break;
-							case ReportType.Column:
+							case ReportType.Полная:
 								// In a Column report each element takes as many columns as it has
 								// measurements.
 								ic += b.MeasurmentCount();
@@ -331,9 +331,9 @@ namespace Sheet.Report
 		/// <param name="_ic">колонка</param>
 		/// <param name="RT">тип отчета</param>
 		/// <returns>строка или колонка для последующей записи</returns>
-		private Int32 CalcConnection(VoltageLevel voltageLevel, Int32 hours_count, _Worksheet ws, Int32 _ir, Int32 _ic = 0, ReportType RT = ReportType.Row)
+		private Int32 CalcConnection(VoltageLevel voltageLevel, Int32 hours_count, _Worksheet ws, Int32 _ir, Int32 _ic = 0, ReportType RT = ReportType.Краткая)
 		{
-			int i = (RT == ReportType.Row) ? _ir : _ic;
+			int i = (RT == ReportType.Краткая) ? _ir : _ic;
 			int ir = _ir, ic = _ic;
 			foreach (Busbar busbar in voltageLevel.Container)
 			{
@@ -344,10 +344,10 @@ namespace Sheet.Report
 						bool ch = false;
 						switch (RT)//запись и расчет
 						{
-							case ReportType.Row:
+							case ReportType.Краткая:
 								ch = ReadData(ws, ir, ic, hours_count, (MeasurmentElement)con);
 								break;
-							case ReportType.Column:
+							case ReportType.Полная:
 								ch = ReadData2(ws, ir, ic, hours_count, con);
 								break;
 						}
@@ -361,11 +361,11 @@ namespace Sheet.Report
 						}
 						switch (RT)
 						{
-							case ReportType.Row:
+							case ReportType.Краткая:
 								ir++;
 								i = ir;
 								break;
-							case ReportType.Column:
+							case ReportType.Полная:
 								ic += con.MeasurmentCount();
 								i = ic;
 								break;

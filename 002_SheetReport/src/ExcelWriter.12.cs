@@ -17,13 +17,13 @@ namespace Sheet.Report
             // A report type other than these two gets an empty sheet.
             switch (substation.Report)
             {
-                case ReportType.Horizontal:
+                case ReportType.Полная:
                     {
                         var ws = CreateReport_ws(sheet, substation);
                         await ws;
                         break;
                     }
-                case ReportType.Vertical:
+                case ReportType.Краткая:
                     {
                         var ws = CreateReportVertical_ws(sheet, substation);
                         await ws;

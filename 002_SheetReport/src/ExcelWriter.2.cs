@@ -55,7 +55,7 @@ namespace Sheet.Report
                                 // done when MeasurmentCount() > 0, so the range never ends left of
                                 // where it starts.
                                 ExcelHelper.MergeBorder(ws.Range[ws.Cells[6, temp_row], ws.Cells[6, temp_row + a.MeasurmentCount() - 1]], 11, true, XlHAlign.xlHAlignCenter, XlBorderWeight.xlMedium); // объединение в заголовке
-                                ExcelHelper.WriteElName(ws, 6, temp_row, a, ReportType.full); // запись в высоту
+                                ExcelHelper.WriteElName(ws, 6, temp_row, a, ReportType.Полная); // запись в высоту
                                 // PrintIPQU returns how many columns it wrote, which moves the
                                 // cursor past this transformer's block.
                                 temp_row += ExcelHelper.PrintIPQU(ws, 7, temp_row, a, 8, 24);
@@ -72,7 +72,7 @@ namespace Sheet.Report
                             if (a.MeasurmentCount() > 0) //если есть измерения
                             {
                                 ExcelHelper.MergeBorder(ws.Range[ws.Cells[6, temp_rowy], ws.Cells[6, temp_rowy + a.MeasurmentCount() - 1]], 11, true, XlHAlign.xlHAlignCenter, XlBorderWeight.xlMedium); // объединение в заголовке
-                                ExcelHelper.WriteElName(ws, 6, temp_rowy, a, ReportType.full);
+                                ExcelHelper.WriteElName(ws, 6, temp_rowy, a, ReportType.Полная);
                                 temp_rowy += ExcelHelper.PrintIPQU(ws, 7, temp_rowy, a, 8, 24);
                                 cn++;
                             }

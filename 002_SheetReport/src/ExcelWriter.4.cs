@@ -31,7 +31,7 @@ namespace Sheet.Report
                     {
                         // данные по шине U
                         // заполнение объема сборки шин
-                        ReadData(ws, i, angle_ + 2, substation.hours.Count(), busbar, ReportType.Vertical);
+                        ReadData(ws, i, angle_ + 2, substation.hours.Count(), busbar, ReportType.Краткая);
                         if (busbar.Container.Count != 0)
                         {
                             // данные по присоединениям
@@ -46,10 +46,10 @@ namespace Sheet.Report
                                 // The feeder takes the busbar voltage before CalcData, so CalcData
                                 // sees the busbar U rather than whatever ReadData left.
                                 donnect.U = busbar.U;
-                                CalcData(donnect, ReportType.Vertical);
+                                CalcData(donnect, ReportType.Краткая);
 
                                 // запись посчитанных данных
-                                WriteCalcData(ws, curr_RowIndex, angle_ + 2, substation.hours.Count(), donnect, ReportType.Vertical);
+                                WriteCalcData(ws, curr_RowIndex, angle_ + 2, substation.hours.Count(), donnect, ReportType.Краткая);
                             }
                         }
 
@@ -117,15 +117,15 @@ namespace Sheet.Report
                 // Each Calc* call returns the next free row, so the transformer, breaker and
                 // connection totals stack one after another from the row after the last busbar
                 // block.
-                ir_ = CalcTransformer(tr, substation.hours_count, ws, ir_, 4, ReportType.Vertical);
+                ir_ = CalcTransformer(tr, substation.hours_count, ws, ir_, 4, ReportType.Краткая);
             }
 
             // итог по выключателям
-            ir_ = CalcBreakers(substation, ws, ir_, 4, ReportType.Vertical);
+            ir_ = CalcBreakers(substation, ws, ir_, 4, ReportType.Краткая);
             // итог по присоединениям
             foreach (var obj_0 in substation.Container)
             {
-                ir_ = CalcConnection(obj_0, substation.hours_count, ws, ir_, 4, ReportType.Vertical);
+                ir_ = CalcConnection(obj_0, substation.hours_count, ws, ir_, 4, ReportType.Краткая);
             }
 
 
@@ -140,7 +140,7 @@ namespace Sheet.Report
                         // The busbar takes the group's CalcNagr before writing sums. This has to
                         // run after CalcConnection, which fills the group values.
                         busbar.CalcNagr = obj_0.CalcNagr;
-                        WriteSumData(ws, substation.hours.Count(), busbar, ReportType.Vertical);
+                        WriteSumData(ws, substation.hours.Count(), busbar, ReportType.Краткая);
                     }
                 }
             }
@@ -188,7 +188,7 @@ namespace Sheet.Report
                      substation.hours.Count(),
                      ws, angle_mark);
 
-                ir_ = CalcTransformerNeb(tr, substation.hours_count, ws, ir_, 4, ReportType.Vertical);
+                ir_ = CalcTransformerNeb(tr, substation.hours_count, ws, ir_, 4, ReportType.Краткая);
 
                 tr.NumRPN = num;
             }
@@ -204,7 +204,7 @@ namespace Sheet.Report
                     ws,
                     r,
                     4,
-                    ReportType.Vertical);
+                    ReportType.Краткая);
             }
 
 
@@ -237,7 +237,7 @@ namespace Sheet.Report
                         int current_wide = ExcelHelper.Wide(busbar);
                         num_wide += current_wide;
                         //заполнение объема сборки шин
-                        ReadData(ws, 8, angle_, 24, busbar, ReportType.Horizontal);
+                        ReadData(ws, 8, angle_, 24, busbar, ReportType.Полная);
                         angle_ = angle_ + current_wide;
                     }
                     ir = ir_1;
@@ -247,12 +247,12 @@ namespace Sheet.Report
             int angle_1 = angle_;
             // In this layout the Calc* methods return the next free column, not a row, so the
             // totals continue to the right of the busbars.
-            foreach (var tr in substation.Transformers) angle_1 = CalcTransformer(tr, 24, ws, 8, angle_1, ReportType.Horizontal);
+            foreach (var tr in substation.Transformers) angle_1 = CalcTransformer(tr, 24, ws, 8, angle_1, ReportType.Полная);
             // определение координаты
             int ir_2 = angle_1;
-            ir_2 = CalcBreakers(substation, ws, 8, ir_2, ReportType.Horizontal);
+            ir_2 = CalcBreakers(substation, ws, 8, ir_2, ReportType.Полная);
             int ir_3 = ir_2;
-            foreach (var vl in substation.Container) ir_3 = CalcConnection(vl, 24, ws, 8, ir_3, ReportType.Horizontal);
+            foreach (var vl in substation.Container) ir_3 = CalcConnection(vl, 24, ws, 8, ir_3, ReportType.Полная);
             // запись итоговых значений активной и реактивной мощностей на шине
             foreach (var vl in substation.Container)
             {
@@ -260,7 +260,7 @@ namespace Sheet.Report
                 {
                     foreach (var busbar in vl.Container)
                     {
-                        WriteSumData(ws, substation.hours.Count(), busbar, ReportType.Horizontal);
+                        WriteSumData(ws, substation.hours.Count(), busbar, ReportType.Полная);
                     }
                 }
             }
@@ -310,7 +310,7 @@ namespace Sheet.Report
 
             foreach (var tr in substation.Transformers)
             {
-                angle_1 = CalcTransformerNeb(tr, substation.hours_count, ws, ir + 4, angle_1, ReportType.Horizontal);
+                angle_1 = CalcTransformerNeb(tr, substation.hours_count, ws, ir + 4, angle_1, ReportType.Полная);
             }
         }
 

@@ -11,7 +11,7 @@ namespace Sheet.Report
     partial class ExcelWriter
     {
         //--------------------------------------------------------------------------------
-        public void ReadData(Excel._Worksheet ws, int ir, int ic, int HoursCount, Busbar bb, ReportType RT = ReportType.Short)
+        public void ReadData(Excel._Worksheet ws, int ir, int ic, int HoursCount, Busbar bb, ReportType RT = ReportType.Краткая)
         {
             dynamic value;
             double? dValue = null;
@@ -22,13 +22,13 @@ namespace Sheet.Report
             bb.Q.Clear();
             switch (RT)
             {
-                case ReportType.Short:
+                case ReportType.Краткая:
                     // The start cell is saved per layout so WriteSumData can later write sum
                     // formulas back into the same cells.
                     bb.Exc_Pos.ir_short = ir;
                     bb.Exc_Pos.ic_I_short = ic;
                     break;
-                case ReportType.Full:
+                case ReportType.Полная:
                     bb.Exc_Pos.ir_full = ir;
                     bb.Exc_Pos.ic_I_full = ic;
                     break;
@@ -41,13 +41,13 @@ namespace Sheet.Report
                     value = null;
                     switch (RT)
                     {
-                        case ReportType.Short:
+                        case ReportType.Краткая:
                             // Short layout keeps one row per busbar with four columns per hour;
                             // the voltage sits at offset 3, e.g. hour 2 starting at column 5 reads
                             // column 5 + 3 + 8 = 16.
                             value = ws.Cells[ir, ic + 3 + k * 4].Value;
                             break;
-                        case ReportType.Full:
+                        case ReportType.Полная:
                             // Full layout keeps one row per hour, with the voltage in the first
                             // column of the block.
                             value = ws.Cells[ir + k, ic].Value;
@@ -101,10 +101,10 @@ namespace Sheet.Report
                     {
                         switch (RT)
                         {
-                            case ReportType.Short:
+                            case ReportType.Краткая:
                                 dValue = ws.Cells[ir, ic + 1 + k * 4].Value;
                                 break;
-                            case ReportType.Full:
+                            case ReportType.Полная:
                                 dValue = ws.Cells[ir + k, ic + 1].Value;
                                 break;
                         }
@@ -128,10 +128,10 @@ namespace Sheet.Report
                     {
                         switch (RT)
                         {
-                            case ReportType.Short:
+                            case ReportType.Краткая:
                                 dValue = ws.Cells[ir, ic + 2 + k * 4].Value;
                                 break;
-                            case ReportType.Full:
+                            case ReportType.Полная:
                                 dValue = ws.Cells[ir + k, ic + 2].Value;
                                 break;
                         }
@@ -150,7 +150,7 @@ namespace Sheet.Report
             }
         }
         //--------------------------------------------------------------------------------
-        void CalcData(MeasurmentElement me, ReportType RT = ReportType.Short)
+        void CalcData(MeasurmentElement me, ReportType RT = ReportType.Краткая)
         {
             if (me == null)
                 return;
@@ -158,12 +158,12 @@ namespace Sheet.Report
             // caller's reference is not updated.
             CalcManager.Calc(ref me, RT);
         }
-        void WriteCalcData(Excel._Worksheet ws, int ir, int _ic, int HoursCount, MeasurmentElement me, ReportType RT = ReportType.Short)
+        void WriteCalcData(Excel._Worksheet ws, int ir, int _ic, int HoursCount, MeasurmentElement me, ReportType RT = ReportType.Краткая)
         {
             int ic = _ic;
             for (int i = 0; i < HoursCount; i++)
             {
-                if (RT == ReportType.Short)
+                if (RT == ReportType.Краткая)
                 {
                     // In Short layout only quantities not already present in the sheet are
                     // written, so measured values are never overwritten.
@@ -174,7 +174,7 @@ namespace Sheet.Report
                     if (me.ExistQ_calc == false)
                         ExcelHelper.PrintCellCalcData(ws, ir, ic + 2 + i * 4, me.Q[i].Value, Excel.XlRgbColor.rgbLightGreen);
                 }
-                if (RT == ReportType.Full)
+                if (RT == ReportType.Полная)
                 {
                     // In Full layout I, P and Q sit in consecutive columns ic, ic+1 and ic+2, one
                     // row per hour.
@@ -199,12 +199,12 @@ namespace Sheet.Report
                 }
             }
         }
-        void WriteCheckCalcData(Excel._Worksheet ws, int ir, int _ic, int HoursCount, MeasurmentElement me, ReportType RT = ReportType.Short)
+        void WriteCheckCalcData(Excel._Worksheet ws, int ir, int _ic, int HoursCount, MeasurmentElement me, ReportType RT = ReportType.Краткая)
         {
             int ic = _ic;
             for (int i = 0; i < HoursCount; i++)
             {
-                if (RT == ReportType.Short)
+                if (RT == ReportType.Краткая)
                 {
                     if (me.ExistI_calc == false)
                         ExcelHelper.PrintCellCheckCalcData(ws, ir, ic + i * 4, me.I[i].Value, Excel.XlRgbColor.rgbLightGreen);
@@ -213,7 +213,7 @@ namespace Sheet.Report
                     if (me.ExistQ_calc == false)
                         ExcelHelper.PrintCellCheckCalcData(ws, ir, ic + 2 + i * 4, me.Q[i].Value, Excel.XlRgbColor.rgbLightGreen);
                 }
-                if (RT == ReportType.Full)
+                if (RT == ReportType.Полная)
                 {
                     ic = _ic;
                     if (me.ExistI == true)
@@ -236,12 +236,12 @@ namespace Sheet.Report
             }
         }
 
-        void WriteCheckCalcData(Excel._Worksheet ws, ref int _ir, ref int _ic, int HoursCount, NebalansElement ne, ReportType RT = ReportType.Short)
+        void WriteCheckCalcData(Excel._Worksheet ws, ref int _ir, ref int _ic, int HoursCount, NebalansElement ne, ReportType RT = ReportType.Краткая)
         {
             int ic = _ic;
             int ir = _ir;
 
-            if (RT == ReportType.Short)
+            if (RT == ReportType.Краткая)
             {
                 for (int i = 0; i < HoursCount; i++)
                 {
@@ -267,7 +267,7 @@ namespace Sheet.Report
                 // by one.
                 _ir++;
             }
-            if (RT == ReportType.Full)
+            if (RT == ReportType.Полная)
             {
                 for (int i = 0; i < HoursCount; i++)
                 {
@@ -294,7 +294,7 @@ namespace Sheet.Report
                 _ic = _ic + (ne.ExistQ == true ? 1 : 0);
             }
         }
-        void WriteSumData(Excel._Worksheet ws, int HoursCount, Busbar bb, ReportType RT = ReportType.Short)
+        void WriteSumData(Excel._Worksheet ws, int HoursCount, Busbar bb, ReportType RT = ReportType.Краткая)
         {
             Excel.XlRgbColor color = ExcelHelper.color_CalcOK;
             // Busbars with a nonzero node get a distinct fill so their sums stand apart from
@@ -302,32 +302,32 @@ namespace Sheet.Report
             if (bb.Node != null && bb.Node != 0)
                 color = ExcelHelper.color_Rnode;
 
-            if (RT == ReportType.Short)
+            if (RT == ReportType.Краткая)
             {   
                 // Each loop runs for as many hours as the sum list holds, which can differ from
                 // HoursCount.
                 for (int i = 0; i < bb.I_calc_sum.Count; i++)
                     if (bb.CalcNagr)
-                        ExcelHelper.PrintCellCalcData(ws, bb.Exc_Pos.ir_short, bb.Exc_Pos.ic_I_short + i * 4, bb.calc_sum_formula(eCalcType.PQ, ReportType.Short)[i], color);
+                        ExcelHelper.PrintCellCalcData(ws, bb.Exc_Pos.ir_short, bb.Exc_Pos.ic_I_short + i * 4, bb.calc_sum_formula(eCalcType.PQ, ReportType.Краткая)[i], color);
                     else
                         ExcelHelper.PrintCellBorderNoData(ws, bb.Exc_Pos.ir_short, bb.Exc_Pos.ic_I_short + i * 4);
 
                 for (int i = 0; i < bb.P_calc_sum.Count; i++)
                 {
                     if (bb.CalcNagr)
-                        ExcelHelper.PrintCellCalcData(ws, bb.Exc_Pos.ir_short, bb.Exc_Pos.ic_I_short + 1 + i * 4, bb.calc_sum_formula(eCalcType.S_and_cosPhi, ReportType.Short)[i], color);
+                        ExcelHelper.PrintCellCalcData(ws, bb.Exc_Pos.ir_short, bb.Exc_Pos.ic_I_short + 1 + i * 4, bb.calc_sum_formula(eCalcType.S_and_cosPhi, ReportType.Краткая)[i], color);
                     else
                         ExcelHelper.PrintCellBorderNoData(ws, bb.Exc_Pos.ir_short, bb.Exc_Pos.ic_I_short + 1 + i * 4);
                 }
                 for (int i = 0; i < bb.Q_calc_sum.Count; i++)
                 {
                     if (bb.CalcNagr)
-                        ExcelHelper.PrintCellCalcData(ws, bb.Exc_Pos.ir_short, bb.Exc_Pos.ic_I_short + 2 + i * 4, bb.calc_sum_formula(eCalcType.P_and_cosPhi, ReportType.Short)[i], color);
+                        ExcelHelper.PrintCellCalcData(ws, bb.Exc_Pos.ir_short, bb.Exc_Pos.ic_I_short + 2 + i * 4, bb.calc_sum_formula(eCalcType.P_and_cosPhi, ReportType.Краткая)[i], color);
                     else
                         ExcelHelper.PrintCellBorderNoData(ws, bb.Exc_Pos.ir_short, bb.Exc_Pos.ic_I_short + 2 + i * 4);
                 }
             }
-            if (RT == ReportType.Full)
+            if (RT == ReportType.Полная)
             {       
                 // In Full layout sums are written only for busbars with a nonzero node, and only
                 // for the P and Q columns.
@@ -335,30 +335,30 @@ namespace Sheet.Report
                 {
                     for (int i = 0; i < bb.P_calc_sum.Count; i++)
                     {
-                        ExcelHelper.PrintCellCalcData(ws, bb.Exc_Pos.ir_full + i, bb.Exc_Pos.ic_I_full + 1, bb.calc_sum_formula(eCalcType.S_and_cosPhi, ReportType.Full)[i], color);
+                        ExcelHelper.PrintCellCalcData(ws, bb.Exc_Pos.ir_full + i, bb.Exc_Pos.ic_I_full + 1, bb.calc_sum_formula(eCalcType.S_and_cosPhi, ReportType.Полная)[i], color);
                     }
                     for (int i = 0; i < bb.Q_calc_sum.Count; i++)
                     {
-                        ExcelHelper.PrintCellCalcData(ws, bb.Exc_Pos.ir_full + i, bb.Exc_Pos.ic_I_full + 2, bb.calc_sum_formula(eCalcType.P_and_cosPhi, ReportType.Full)[i], color);
+                        ExcelHelper.PrintCellCalcData(ws, bb.Exc_Pos.ir_full + i, bb.Exc_Pos.ic_I_full + 2, bb.calc_sum_formula(eCalcType.P_and_cosPhi, ReportType.Полная)[i], color);
                     }
                 }              
             }
         }
         //--------------------------------------------------------------------------------
-        int CalcTransformer(PowerTransformer tr, int hours_count, Excel._Worksheet ws, int _ir, int _ic = 0, ReportType RT = ReportType.Short)
+        int CalcTransformer(PowerTransformer tr, int hours_count, Excel._Worksheet ws, int _ir, int _ic = 0, ReportType RT = ReportType.Краткая)
         {
             // Returned position: row index for Short layouts, column index for Full; it starts at
             // the incoming row or column and tracks the cell after the last winding processed.
-            int ic_r = RT == ReportType.Short ? _ir : _ic;
+            int ic_r = RT == ReportType.Краткая ? _ir : _ic;
             int ir = _ir;
             int ic = _ic;
             // An RPN block occupies one extra row (Short) or one extra column (Full) before the
             // windings, so reading starts past it.
             if (tr.ExistRPN)
             {
-                if (RT == ReportType.Short)
+                if (RT == ReportType.Краткая)
                     ir++;
-                if (RT == ReportType.Full)
+                if (RT == ReportType.Полная)
                     ic++;
             }
 
@@ -371,10 +371,10 @@ namespace Sheet.Report
                 bool bOk = false;
                 switch (RT)
                 {
-                    case ReportType.Short:
+                    case ReportType.Краткая:
                         bOk = ReadData(ws, ir, ic, hours_count, wTranser);
                         break;
-                    case ReportType.Full:
+                    case ReportType.Полная:
                         bOk = ReadData2(ws, ir, ic, hours_count, wTranser); 
                         break;
                 }
@@ -415,12 +415,12 @@ namespace Sheet.Report
                 }
                 // The position advances for every winding, even when reading failed, so later
                 // windings stay aligned with their cells.
-                if (RT == ReportType.Short)
+                if (RT == ReportType.Краткая)
                 {
                         ir++;
                         ic_r = ir;
                 }
-                if (RT == ReportType.Full)
+                if (RT == ReportType.Полная)
                 {
                     // In Full layout each winding takes as many columns as it has measurements,
                     // e.g. three measured quantities move ic by 3.

@@ -39,14 +39,14 @@ namespace Sheet.Report
         {
             switch (substation.Report)
             {
-                case ReportType.Vertical:
+                case ReportType.Краткая:
                     foreach (_Worksheet ws in wb.Worksheets)
                     {
                         CreateReportVertical_ws(ws, substation);
                     }
 
                     break;
-                case ReportType.Full:
+                case ReportType.Полная:
                     foreach (_Worksheet ws in wb.Worksheets)
                     {
                         CreateReportFull_ws(ws, substation);
@@ -67,13 +67,13 @@ namespace Sheet.Report
 
             switch (substation.Report)
             {
-                case ReportType.Vertical:
+                case ReportType.Краткая:
                     
                         CreateReportVertical_ws(ws, substation);
                    
 
                     break;
-                case ReportType.Full:
+                case ReportType.Полная:
                    
                         CreateReportFull_ws(ws, substation);
 
@@ -93,13 +93,13 @@ namespace Sheet.Report
 
             switch (substation.Report)
             {
-                case ReportType.Vertical:
+                case ReportType.Краткая:
 
                     Instance.CreateReportItogVertical_ws(ws, substation);
 
 
                     break;
-                case ReportType.Full:
+                case ReportType.Полная:
 
                     Instance.CreateReportItogFull_ws(ws, substation);
 

@@ -81,7 +81,7 @@ namespace SheetSubstation.Controls
         TreeListNode nodeS = treeList1.AppendNode(new object[] { }, null);
         nodeS.SetValue(nameName, ns.NameSubstation);
         nodeS.SetValue(nameNum, 0);
-        nodeS.SetValue(nameReport, ReportType.Horizontal);
+        nodeS.SetValue(nameReport, ReportType.Краткая);
 
         // The appended node's record must be a Substation for the rest of this block to work; any
         // other record type gives null and throws below.
@@ -91,7 +91,7 @@ namespace SheetSubstation.Controls
         {
           var voltageLvl = new VoltageLevel(rated) 
           {
-            Name = rated == RatedVoltage.V0_4 ? "0,4 кВ" : $"{(int)rated} кВ",
+            Name = rated == RatedVoltage.kV04 ? "0,4 кВ" : $"{(int)rated} кВ",
             Container = new System.Collections.Generic.List<Busbar>()
             {
               new Busbar()
@@ -208,9 +208,8 @@ namespace SheetSubstation.Controls
     public string root_dir = "";
     public string opened_file = "";
     /// <summary>
-    /// The names are crossed: Horizontal ("Краткая") calls CreateReportVertical, and Vertical
-    /// ("Полная") calls CreateReportFull. The template folder is made first and the empty result
-    /// folder after it.
+    /// Краткая calls CreateReportVertical, and Полная calls CreateReportFull. The template folder
+    /// is made first and the empty result folder after it.
     /// </summary>
     public void CreateReport (ReportType RT) 
     {
@@ -220,14 +219,14 @@ namespace SheetSubstation.Controls
       ExcelManager excelManager = new ExcelManager();
       switch (RT)
       {
-        case ReportType.Horizontal:
+        case ReportType.Краткая:
           {
             System.IO.DirectoryInfo dirP = DirManager.CreateDir(root_dir, substation.dbz_path, "Ведомость ПС (Шаблон)", "Краткая");
             excelManager.CreateReportVertical(substation, DateTime.Now, true, dirP);
             DirManager.CreateDir(root_dir, substation.dbz_path, "Ведомость ПС (Результат)", "Краткая");
             break;
           }
-        case ReportType.Vertical:
+        case ReportType.Полная:
           {
             System.IO.DirectoryInfo dirP = DirManager.CreateDir(root_dir, substation.dbz_path, "Ведомость ПС (Шаблон)", "Полная");
             excelManager.CreateReportFull(substation, DateTime.Now, true, dirP);
@@ -251,7 +250,7 @@ namespace SheetSubstation.Controls
 
         Main.ReadRootDir();
         // Only the short form needs measurement hours; the full form goes ahead with zero hours.
-        if (substation.hours_count == 0 && RT == ReportType.Horizontal)
+        if (substation.hours_count == 0 && RT == ReportType.Краткая)
         {
           DevExpress.XtraEditors.XtraMessageBox.Show("Для ПС не заданы часы замера! Расчет итоговой ведомости не может быть выполнен!", "Предупреждение", MessageBoxButtons.OK, MessageBoxIcon.Warning);
           return;
@@ -296,7 +295,7 @@ namespace SheetSubstation.Controls
               true, true,
               "Подождите", "Формирование шаблона..."
             );
-            CreateReport(ReportType.Vertical);
+            CreateReport(ReportType.Полная);
             DevExpress.XtraSplashScreen.SplashScreenManager.CloseDefaultWaitForm();
           }
         );
@@ -311,7 +310,7 @@ namespace SheetSubstation.Controls
               true, true,
               "Подождите", "Формирование шаблона..."
             );
-            CreateReport(ReportType.Horizontal);
+            CreateReport(ReportType.Краткая);
             DevExpress.XtraSplashScreen.SplashScreenManager.CloseDefaultWaitForm();
           }
         );
@@ -330,7 +329,7 @@ namespace SheetSubstation.Controls
               true, true,
               "Подождите", "Формирование результата..."
             );
-            CreateReportItog(ReportType.Vertical);
+            CreateReportItog(ReportType.Полная);
             DevExpress.XtraSplashScreen.SplashScreenManager.CloseDefaultWaitForm();
           }
         );
@@ -345,7 +344,7 @@ namespace SheetSubstation.Controls
               true, true,
               "Подождите", "Формирование результата..."
             );
-            CreateReportItog(ReportType.Horizontal);
+            CreateReportItog(ReportType.Краткая);
             DevExpress.XtraSplashScreen.SplashScreenManager.CloseDefaultWaitForm();
           }
         );
@@ -355,7 +354,7 @@ namespace SheetSubstation.Controls
 
         var miHorizontal = new DevExpress.Utils.Menu.DXMenuItem("Краткая форма для всех ПС", (snd, ea) =>
         {
-          SetRTAllSubst(ReportType.Horizontal);
+          SetRTAllSubst(ReportType.Краткая);
           treeList1.Refresh();
         });
         miHorizontal.BeginGroup = true;
@@ -363,7 +362,7 @@ namespace SheetSubstation.Controls
 
         var miVertical = new DevExpress.Utils.Menu.DXMenuItem("Полная форма для всех ПС", (snd, ea) =>
         { 
-          SetRTAllSubst(ReportType.Vertical);
+          SetRTAllSubst(ReportType.Полная);
           treeList1.Refresh();
         });
         menu.Items.Add(miVertical);
