@@ -1,5 +1,5 @@
 using System.IO;
-using static Sheet.Core.Data;
+using Sheet.Core.Data;
 
 namespace Sheet.Report
 {

@@ -12,6 +12,9 @@ using System.Threading;
 
 namespace Sheet.Report
 {
+    public delegate void ProgressItemHandler(string name, int index, int count);
+    public delegate void ProgressFinishHandler(TimeSpan elapsed);
+
     public class ExcelManager
     {
         /// <summary>
@@ -680,7 +683,7 @@ namespace Sheet.Report
                 // beneath it.
                 oRng.AutoFilter(1, "", XlAutoFilterOperator.xlAnd,
                     Type.Missing, true);
-                ExcelHelper.SetRangeProperties(oWS, 4, 1, 5, 6, XlBorderWeight.xlMedium, XlHAlign.xlHAlignCenter, wrap: true);
+                ExcelHelper.SetRangeProperties(oWS, 4, 1, 5, 6, XlBorderWeight.xlMedium, XlHAlign.xlHAlignCenter, WrapText: true);
                 ExcelHelper.SetRangeTextParams(oWS, 4, 1, 5, 6, 9, true, XlHAlign.xlHAlignCenter);
 
               
@@ -733,7 +736,7 @@ namespace Sheet.Report
 
                 // Borders cover substations.Count rows, counting unused substations as well as
                 // listed ones.
-                ExcelHelper.SetRangeProperties(oWS, 6, 1, 6 + substations.Count - 1, 6, XlBorderWeight.xlThin, XlHAlign.xlHAlignCenter, wrap: true);
+                ExcelHelper.SetRangeProperties(oWS, 6, 1, 6 + substations.Count - 1, 6, XlBorderWeight.xlThin, XlHAlign.xlHAlignCenter, WrapText: true);
                 ExcelHelper.SetRangeTextParams(oWS, 6, 1, 6 + substations.Count - 1, 6, 8, false, XlHAlign.xlHAlignCenter);
 
                 ExcelHelper.SetRangeTextParams(oWS, 6, 2, 6 + substations.Count - 1, 2, 10, false, XlHAlign.xlHAlignCenter);

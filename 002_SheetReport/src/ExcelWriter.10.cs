@@ -3,11 +3,7 @@ using System.Linq;
 using Microsoft.Office.Interop.Excel;
 using System.Diagnostics;
 using System.Windows.Forms;
-using Sheet.Core.Settings;
 using Sheet.Core.Data;
-using Sheet.Core.Data.Storage;
-using Sheet.Core.Data.Storage.Errors;
-using Sheet.Settings;
 
 namespace Sheet.Report
 {
@@ -68,7 +64,7 @@ namespace Sheet.Report
 						string a = "=" + Globals.ColChar(WT.Exc_Pos.get_ic_I(RT, j)) + WT.Exc_Pos.get_ir(RT, j) + "-" + Globals.ColChar(WT.Busbar.Exc_Pos.get_ic_I(RT, j)) + WT.Busbar.Exc_Pos.get_ir(RT, j);
 						if (RT == ReportType.Полная)
 						{
-							string t = WT.Busbar.calc_sum_formula(eCalcType.nebalansI, RT)[j];
+							string t = WT.Busbar.calc_sum_formula(eCalcType.I, RT)[j];
 							// The busbar sum formula starts with "="; dropping that first
 							// character and wrapping the rest in brackets lets it be subtracted as
 							// a whole, for example "=A1+B1" becomes "(A1+B1)". An empty sum
@@ -97,7 +93,7 @@ namespace Sheet.Report
 						ff = "=" + Globals.ColChar(WT.get_ic_P(RT, j)) + WT.get_ir_I(RT, j) + "-" + Globals.ColChar(WT.Busbar.Exc_Pos.get_ic_I(RT, j) + 1) + WT.Busbar.Exc_Pos.get_ir(RT, j);
 						if (RT == ReportType.Полная)
 						{
-							string t = WT.Busbar.calc_sum_formula(eCalcType.nebalansP, RT)[j];
+							string t = WT.Busbar.calc_sum_formula(eCalcType.P, RT)[j];
 							t = (String.IsNullOrEmpty(t)) ? "" : t.Substring(1, t.Length - 1);
 							t = "(" + t + ")";
 							ff = "=" + Globals.ColChar(WT.get_ic_P(RT, j)) + WT.get_ir_I(RT, j) + "-" + t;
@@ -124,7 +120,7 @@ namespace Sheet.Report
 						ff = "=" + Globals.ColChar(WT.get_ic_Q(RT, j)) + WT.get_ir_I(RT, j) + "-" + Globals.ColChar(WT.Busbar.Exc_Pos.get_ic_I(RT, j) + 2) + WT.Busbar.Exc_Pos.get_ir(RT, j);
 						if (RT == ReportType.Полная)
 						{
-							string t = WT.Busbar.calc_sum_formula(eCalcType.nebalansQ, RT)[j];
+							string t = WT.Busbar.calc_sum_formula(eCalcType.Q, RT)[j];
 							t = (String.IsNullOrEmpty(t)) ? "" : t.Substring(1, t.Length - 1);
 							t = "(" + t + ")";
 							ff = "=" + Globals.ColChar(WT.get_ic_Q(RT, j)) + WT.get_ir_I(RT, j) + "-" + t;

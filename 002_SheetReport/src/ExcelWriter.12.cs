@@ -19,14 +19,12 @@ namespace Sheet.Report
             {
                 case ReportType.Полная:
                     {
-                        var ws = CreateReport_ws(sheet, substation);
-                        await ws;
+                        CreateReport_ws(sheet, substation);
                         break;
                     }
                 case ReportType.Краткая:
                     {
-                        var ws = CreateReportVertical_ws(sheet, substation);
-                        await ws;
+                        CreateReportVertical_ws(sheet, substation);
                         break;
                     }
             }

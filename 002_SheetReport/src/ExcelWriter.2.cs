@@ -22,7 +22,7 @@ namespace Sheet.Report
             var cur_col = first_row;
 
             PrintTitle(substation, ws);
-            ExcelHelper.PrintAllBorders(ws, 8, 1, 31, 1 + substation.Wide());
+            ExcelHelper.PrintAllBorders(ws, 8, 1, 31, 1 + ExcelHelper.Wide(substation));
             PrintTime(ws, 4, 1);
             foreach (var el in substation.Container)
             {
@@ -79,7 +79,7 @@ namespace Sheet.Report
                         }
 
 
-                        int wide_b = busbar.Wide();
+                        int wide_b = ExcelHelper.Wide(busbar);
                         summ_wide += wide_b;
                         // The busbar title in row 5 spans the whole busbar width, from cur_col to
                         // cur_col + wide_b - 1.

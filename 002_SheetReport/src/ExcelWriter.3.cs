@@ -8,6 +8,8 @@ namespace Sheet.Report
 {
     partial class ExcelWriter
     {     
+        delegate void TRPrintPropVertical(string par, int wide, XlBorderWeight border);
+
         /// <summary>
         /// Создает отчет по подстанции формата Вертикальный
         /// </summary>

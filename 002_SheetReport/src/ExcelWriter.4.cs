@@ -11,6 +11,8 @@ namespace Sheet.Report
 {
     internal partial class ExcelWriter
     {
+        delegate double? TRGetDoublePropVertical(int T_ir, string tr_name, string prop);
+
         #region Итоговая ведомость
 
         #region Ведомость вертикальная

@@ -35,7 +35,7 @@ namespace Sheet.Report
 
 			// The header spans four rows so the hourly rows start at _ir + 4.
 			Range time = ws.Range[ws.Cells[_ir, _ic], ws.Cells[_ir + 3, _ic]];
-			time.MergeBorder(11, true, XlHAlign.xlHAlignCenter, XlBorderWeight.xlMedium);
+			ExcelHelper.MergeBorder(time, 11, true, XlHAlign.xlHAlignCenter, XlBorderWeight.xlMedium);
 			ws.Cells[_ir, _ic] = "Время";
 			// Hours run 1:00 through 24:00, one per row starting four rows below the header.
 			for (int _h = 0; _h <= 23; _h++) {

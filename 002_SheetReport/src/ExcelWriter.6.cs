@@ -8,6 +8,8 @@ namespace Sheet.Report
 {
     partial class ExcelWriter
     {
+        delegate void TRPrintProp(string par);
+
         /// <summary>
         /// Выводит параметры ТР в строке
         /// </summary>

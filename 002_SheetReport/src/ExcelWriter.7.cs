@@ -1,6 +1,5 @@
 using Microsoft.Office.Interop.Excel;
 using Sheet.Core.Data;
-using Sheet.Core.Helpers;
 using System;
 using System.Linq;
 using Excel = Microsoft.Office.Interop.Excel;
@@ -104,7 +103,7 @@ namespace Sheet.Report
 
                     ExcelHelper.WriteElName(ws, 6, _ic, connection);
 
-                    _ic += ExcelHelper.PrintIPQU(ws, 7, _ic, connection, row_count: 24);
+                    _ic += ExcelHelper.PrintIPQU(ws, 7, _ic, connection, _TotalHours: 24);
                 }
             }
             return _ic;

@@ -181,19 +181,18 @@ namespace Sheet.Report
                     ic = _ic;
                     if (me.ExistI == true)
                     {
-                        // Current is written only for hours where it was derived from S, i.e. S
-                        // with cosPhi or S with tgPhi.
-                        if (me.CalcType[i] == eCalcType.S_and_cosPhi || me.CalcType[i] == eCalcType.S_and_tgPhi)                    
+                        // Current is written only for hours where it was derived from P or Q.
+                        if (me.CalcType[i] == eCalcType.PQ || me.CalcType[i] == eCalcType.P || me.CalcType[i] == eCalcType.Q)
                             ExcelHelper.PrintCellCalcData(ws, ir + i, ic, me.I[i].Value, Excel.XlRgbColor.rgbLightGreen);
                     }
                     if (me.ExistP == true)
                     { 
-                        if (me.CalcType[i] == eCalcType.PQ || me.CalcType[i] == eCalcType.P_and_cosPhi)
-                            ExcelHelper.PrintCellCalcData(ws, ir + i, ic + 1, me.P[i].Value, Excel.XlRgbColor.rgbLightGreen);
+                        if (me.CalcType[i] == eCalcType.I || me.CalcType[i] == eCalcType.Q)
+                            ExcelHelper.PrintCellCalcData(ws, me.get_ir_I(RT, i).Value, me.get_ic_P(RT, i).Value, me.P[i].Value, Excel.XlRgbColor.rgbLightGreen);
                     }
                     if (me.ExistQ == true)
                     {
-                        if (me.CalcType[i] == eCalcType.PQ || me.CalcType[i] == eCalcType.S_and_cosPhi || me.CalcType[i] == eCalcType.P_and_cosPhi)
+                        if (me.CalcType[i] == eCalcType.I || me.CalcType[i] == eCalcType.P)
                             ExcelHelper.PrintCellCalcData(ws, me.get_ir_I(RT, i).Value, me.get_ic_Q(RT, i).Value, me.Q[i].Value, Excel.XlRgbColor.rgbLightGreen);
                     }
                 }
@@ -218,19 +217,18 @@ namespace Sheet.Report
                     ic = _ic;
                     if (me.ExistI == true)
                     {
-                        if (me.CalcType[i] == eCalcType.S_and_cosPhi || me.CalcType[i] == eCalcType.S_and_tgPhi)
+                        if (me.CalcType[i] == eCalcType.PQ || me.CalcType[i] == eCalcType.P || me.CalcType[i] == eCalcType.Q)
                             ExcelHelper.PrintCellCheckCalcData(ws, ir + i, ic, me.I[i].Value, Excel.XlRgbColor.rgbLightGreen);
                     }
                     if (me.ExistP == true)
                     {
-                        if (me.CalcType[i] == eCalcType.PQ || me.CalcType[i] == eCalcType.P_and_cosPhi)
-                            ExcelHelper.PrintCellCheckCalcData(ws, ir + i, ic + 1, me.P[i].Value, Excel.XlRgbColor.rgbLightGreen);
+                        if (me.CalcType[i] == eCalcType.I || me.CalcType[i] == eCalcType.Q)
+                            ExcelHelper.PrintCellCheckCalcData(ws, me.get_ir_I(RT, i).Value, me.get_ic_P(RT, i).Value, me.P[i].Value, Excel.XlRgbColor.rgbLightGreen);
                     }
                     if (me.ExistQ == true)
                     {
-                        // Unlike WriteCalcData, P_and_cosPhi hours are not written here for Q.
-                        if (me.CalcType[i] == eCalcType.PQ || me.CalcType[i] == eCalcType.S_and_cosPhi)
-                            ExcelHelper.PrintCellCheckCalcData(ws, ir + i, ic + 2, me.Q[i].Value, Excel.XlRgbColor.rgbLightGreen);
+                        if (me.CalcType[i] == eCalcType.I || me.CalcType[i] == eCalcType.P)
+                            ExcelHelper.PrintCellCheckCalcData(ws, me.get_ir_I(RT, i).Value, me.get_ic_Q(RT, i).Value, me.Q[i].Value, Excel.XlRgbColor.rgbLightGreen);
                     }
                 }
             }
@@ -308,21 +306,21 @@ namespace Sheet.Report
                 // HoursCount.
                 for (int i = 0; i < bb.I_calc_sum.Count; i++)
                     if (bb.CalcNagr)
-                        ExcelHelper.PrintCellCalcData(ws, bb.Exc_Pos.ir_short, bb.Exc_Pos.ic_I_short + i * 4, bb.calc_sum_formula(eCalcType.PQ, ReportType.Краткая)[i], color);
+                        ExcelHelper.PrintCellCalcData(ws, bb.Exc_Pos.ir_short, bb.Exc_Pos.ic_I_short + i * 4, bb.calc_sum_formula(eCalcType.I, ReportType.Краткая)[i], color);
                     else
                         ExcelHelper.PrintCellBorderNoData(ws, bb.Exc_Pos.ir_short, bb.Exc_Pos.ic_I_short + i * 4);
 
                 for (int i = 0; i < bb.P_calc_sum.Count; i++)
                 {
                     if (bb.CalcNagr)
-                        ExcelHelper.PrintCellCalcData(ws, bb.Exc_Pos.ir_short, bb.Exc_Pos.ic_I_short + 1 + i * 4, bb.calc_sum_formula(eCalcType.S_and_cosPhi, ReportType.Краткая)[i], color);
+                        ExcelHelper.PrintCellCalcData(ws, bb.Exc_Pos.ir_short, bb.Exc_Pos.ic_I_short + 1 + i * 4, bb.calc_sum_formula(eCalcType.P, ReportType.Краткая)[i], color);
                     else
                         ExcelHelper.PrintCellBorderNoData(ws, bb.Exc_Pos.ir_short, bb.Exc_Pos.ic_I_short + 1 + i * 4);
                 }
                 for (int i = 0; i < bb.Q_calc_sum.Count; i++)
                 {
                     if (bb.CalcNagr)
-                        ExcelHelper.PrintCellCalcData(ws, bb.Exc_Pos.ir_short, bb.Exc_Pos.ic_I_short + 2 + i * 4, bb.calc_sum_formula(eCalcType.P_and_cosPhi, ReportType.Краткая)[i], color);
+                        ExcelHelper.PrintCellCalcData(ws, bb.Exc_Pos.ir_short, bb.Exc_Pos.ic_I_short + 2 + i * 4, bb.calc_sum_formula(eCalcType.Q, ReportType.Краткая)[i], color);
                     else
                         ExcelHelper.PrintCellBorderNoData(ws, bb.Exc_Pos.ir_short, bb.Exc_Pos.ic_I_short + 2 + i * 4);
                 }
@@ -335,11 +333,11 @@ namespace Sheet.Report
                 {
                     for (int i = 0; i < bb.P_calc_sum.Count; i++)
                     {
-                        ExcelHelper.PrintCellCalcData(ws, bb.Exc_Pos.ir_full + i, bb.Exc_Pos.ic_I_full + 1, bb.calc_sum_formula(eCalcType.S_and_cosPhi, ReportType.Полная)[i], color);
+                        ExcelHelper.PrintCellCalcData(ws, bb.Exc_Pos.ir_full + i, bb.Exc_Pos.ic_I_full + 1, bb.calc_sum_formula(eCalcType.P, ReportType.Полная)[i], color);
                     }
                     for (int i = 0; i < bb.Q_calc_sum.Count; i++)
                     {
-                        ExcelHelper.PrintCellCalcData(ws, bb.Exc_Pos.ir_full + i, bb.Exc_Pos.ic_I_full + 2, bb.calc_sum_formula(eCalcType.P_and_cosPhi, ReportType.Полная)[i], color);
+                        ExcelHelper.PrintCellCalcData(ws, bb.Exc_Pos.ir_full + i, bb.Exc_Pos.ic_I_full + 2, bb.calc_sum_formula(eCalcType.Q, ReportType.Полная)[i], color);
                     }
                 }              
             }

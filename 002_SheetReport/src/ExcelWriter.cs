@@ -1,7 +1,6 @@
 using Microsoft.Office.Interop.Excel;
 using Sheet.Core.Data;
 using System;
-using XlFileFormat = Microsoft.Office.Interop.Excel.XlFileFormat;
 
 namespace Sheet.Report
 {
