@@ -294,8 +294,7 @@ namespace Sheet.Report
 							// the second, so every breaker needs at least two container entries.
 							b.U = b.Container[0].ExistU ? b.Container[0].U : b.Container[1].U;
 							CalcData(b, RT);
-							// Calculated values always start at column 4, whatever the current ic.
-							WriteCalcData(ws, ir, 4, subst.hours_count, b, RT);
+							WriteCalcData(ws, ir, ic, b.I.Count, b, RT);
 						}
 						// The position advances even when reading fails, so every element keeps
 						// its own slot in the layout.
