@@ -1,0 +1,86 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using Microsoft.Win32;
+using Sheet.Core.Data;
+using SheetSubstation;
+using Xunit;
+
+namespace Sheet.Tests
+{
+    /// <summary>
+    /// The program's main window: root folder from the registry, open and save by extension, and
+    /// what the substation list's IndexChanged shows. Needs an X display (xvfb-run).
+    /// </summary>
+    [Collection("RootDir")]
+    public class ProgramTests
+    {
+        static string SetRoot(string dir)
+        {
+            using (var key = Registry.CurrentUser.CreateSubKey(@"Software\ZamerSeti\RootDir"))
+                key.SetValue("RootDir", dir);
+            return dir;
+        }
+
+        static string TempFile(string ext) => Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ext);
+
+        [Fact]
+        public void ReadRootDir_ReturnsStoredFolder()
+        {
+            var dir = SetRoot(Path.Combine(Path.GetTempPath(), "root-" + Guid.NewGuid()));
+            Assert.Equal(dir, Main.ReadRootDir());
+        }
+
+        [Theory]
+        [InlineData(".dbz")]
+        [InlineData(".json")]
+        public void SaveFile_WritesByExtension_AndOpenFileReadsItBack(string ext)
+        {
+            var root = SetRoot(Path.GetTempPath());
+            var path = TempFile(ext);
+            var main = new MainControl();
+            main.CreateFile(path);
+            var created = new MainControl();
+            created.OpenFile(path);
+            Assert.Empty(created.substations);
+
+            main.substations.Add(Sample.Build("ПС А"));
+            main.substations.Add(Sample.Build("ПС Б"));
+            main.SaveFile();
+            // A .dbz is a zip archive holding db.json; a .json file is the JSON itself.
+            if (ext == ".dbz")
+                using (var zip = ZipFile.OpenRead(path))
+                    Assert.NotNull(zip.GetEntry("db.json"));
+            else
+                Assert.StartsWith("{", File.ReadAllText(path).TrimStart());
+
+            var opened = new MainControl();
+            opened.OpenFile(path);
+            Assert.Equal(new[] { "ПС А", "ПС Б" }, opened.substations.ConvertAll(s => s.Name));
+            Assert.Equal(path, opened.substationControl.opened_file);
+            Assert.Equal(root, opened.substationControl.root_dir);
+        }
+
+        [Fact]
+        public void IndexChanged_ShowsThatSubstation()
+        {
+            SetRoot(Path.GetTempPath());
+            var path = TempFile(".json");
+            new StoreManager().Save(new List<Substation> { Sample.Build("ПС А"), Sample.Build("ПС Б") }, path);
+            var main = new MainControl();
+            main.OpenFile(path);
+            Assert.Same(main.substations[0], main.propertyGrid.SelectedObject);
+
+            var tree = main.substationControl.treeList1;
+            tree.FocusedNode = tree.Nodes[1];
+            var chosen = main.substations[1];
+            Assert.Same(chosen, main.propertyGrid.SelectedObject);
+            Assert.Same(chosen.Container, TreeOf(main.connectControl).DataSource);
+            Assert.Same(chosen.Breakers, TreeOf(main.breakerControl).DataSource);
+        }
+
+        static DevExpress.XtraTreeList.TreeList TreeOf(object control) =>
+            (DevExpress.XtraTreeList.TreeList)control.GetType().GetField("treeList1", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(control);
+    }
+}
