@@ -1,9 +1,11 @@
 using Sheet.Core.Data;
+using Sheet.Report;
 using SheetSubstation.Controls;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
+using System.Threading;
 using System.Windows.Forms;
 
 
@@ -21,8 +23,11 @@ namespace SheetSubstation
     internal readonly ConnectControl connectControl = new ConnectControl { Dock = DockStyle.Fill };
     internal readonly BreakerControl breakerControl = new BreakerControl { Dock = DockStyle.Fill };
     internal readonly PropertyGrid propertyGrid = new PropertyGrid { Dock = DockStyle.Fill };
+    internal readonly ToolStripLabel status = new ToolStripLabel();
     internal List<Substation> substations = new List<Substation>();
     Substation current;
+    object selected;
+    CancellationTokenSource cancel;
 
     public MainControl ()
     {
@@ -31,6 +36,12 @@ namespace SheetSubstation
       tools.Items.Add("Открыть", null, (s, e) => Ask(new OpenFileDialog { Filter = filter }, OpenFile));
       tools.Items.Add("Сохранить", null, (s, e) => SaveFile());
       tools.Items.Add("Добавить ПС", null, (s, e) => substationControl.Add());
+      tools.Items.Add("Добавить ТСН", null, (s, e) => connectControl.AddSelfTransformer());
+      tools.Items.Add("Добавить выключатель", null, (s, e) => breakerControl.Add());
+      tools.Items.Add("Общий шаблон", null, (s, e) => CreateCommon(false));
+      tools.Items.Add("Общая ведомость", null, (s, e) => CreateCommon(true));
+      tools.Items.Add("Отмена", null, (s, e) => cancel?.Cancel());
+      tools.Items.Add(status);
 
       // SubstationControl sits two levels deep (SplitterPanel, SplitContainer): its wait form
       // uses Parent.Parent.
@@ -47,9 +58,9 @@ namespace SheetSubstation
       Controls.Add(tools);
 
       substationControl.IndexChanged += (s, index) => ShowSubstation(index);
-      connectControl.SelectedItemChanged += (s, item) => propertyGrid.SelectedObject = item;
+      connectControl.SelectedItemChanged += (s, item) => propertyGrid.SelectedObject = selected = item;
       breakerControl.SelectedItemChanged += (s, item) => propertyGrid.SelectedObject = item;
-      breakerControl.AddBreaker += (s, e) => current?.Breakers.Add(new Breaker { Name = $"СВ {current.Breakers.Count + 1}", Container = new List<Busbar>() });
+      breakerControl.AddBreaker += (s, e) => AddBreaker();
       // The trees draw the records as they are now, so a repaint shows an edit made in the grid
       // (every level is invalidated, as Mono passes Invalidate(true) on one level only).
       void Repaint (Control control)
@@ -80,6 +91,54 @@ namespace SheetSubstation
       breakerControl.DataSource = current.Breakers;
       breakerControl.Expand();
       propertyGrid.SelectedObject = current;
+    }
+
+    /// <summary>
+    /// A sectional breaker joins two busbars of one level: the busbar selected in the connections
+    /// tree (or the first one of the selected level) and the next busbar of that level.
+    /// </summary>
+    internal void AddBreaker ()
+    {
+      var level = current?.Container.Find(l => l == selected || l.Container != null && l.Container.Contains(selected as Busbar));
+      if (level?.Container == null || level.Container.Count < 2)
+      {
+        DevExpress.XtraEditors.XtraMessageBox.Show("Выберите в присоединениях класс напряжения или СШ, где не меньше двух СШ: выключатель соединяет две СШ.", "Добавить выключатель", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+        return;
+      }
+      int i = Math.Max(0, level.Container.IndexOf(selected as Busbar));
+      current.Breakers.Add(new Breaker
+      {
+        Name = $"СВ {current.Breakers.Count + 1}",
+        Rated = level.Rated,
+        Container = new List<Busbar> { level.Container[i], level.Container[(i + 1) % level.Container.Count] }
+      });
+    }
+
+    /// <summary>
+    /// Writes the common workbook of all templates or of all results beside the open database.
+    /// Progress arrives off the UI thread; Отмена cancels it.
+    /// </summary>
+    internal async System.Threading.Tasks.Task CreateCommon (bool results)
+    {
+      if (substations.Count == 0 || substationControl.opened_file == "")
+        return;
+      cancel = new CancellationTokenSource();
+      var manager = new ExcelManager();
+      manager.ItemNotify += (name, i, count) => Status($"{name} ({i + 1}/{count})");
+      manager.FinishNotify += elapsed => Status($"Готово за {elapsed:hh\\:mm\\:ss}");
+      var di = new FileInfo(substationControl.opened_file).Directory;
+      if (results)
+        await manager.CreateCommonItogAsync(substations, DateTime.Now, false, cancel.Token, di);
+      else
+        await manager.CreateCommonReportAsync(substations, DateTime.Now, false, cancel.Token, di);
+    }
+
+    void Status (string text)
+    {
+      if (InvokeRequired)
+        BeginInvoke((Action<string>)Status, text);
+      else
+        status.Text = text;
     }
 
     void SetFile (string path)

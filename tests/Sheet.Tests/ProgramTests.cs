@@ -80,6 +80,46 @@ namespace Sheet.Tests
             Assert.Same(chosen.Breakers, TreeOf(main.breakerControl).DataSource);
         }
 
+        [Fact]
+        public void AddBreaker_JoinsSelectedBusbarAndTheNextOfItsLevel()
+        {
+            SetRoot(Path.GetTempPath());
+            var path = TempFile(".json");
+            new StoreManager().Save(new List<Substation> { Sample.Build("ПС А") }, path);
+            var main = new MainControl();
+            main.OpenFile(path);
+            var levels = TreeOf(main.connectControl);
+
+            levels.FocusedNode = levels.Nodes[1].Nodes[1];
+            main.breakerControl.Add();
+            levels.FocusedNode = levels.Nodes[1];
+            main.breakerControl.Add();
+
+            var s = main.substations[0];
+            var bus = s.Container[1].Container;
+            Assert.Equal(new[] { "СВ-10", "СВ 2", "СВ 3" }, s.Breakers.ConvertAll(b => b.Name));
+            Assert.Equal(new[] { bus[1], bus[0] }, s.Breakers[1].Container);
+            Assert.Equal(new[] { bus[0], bus[1] }, s.Breakers[2].Container);
+            Assert.Equal(RatedVoltage.kV10, s.Breakers[2].Rated);
+        }
+
+        [Fact]
+        public void CreateCommon_WritesTemplatesBesideDatabaseAndReportsProgress()
+        {
+            SetRoot(Path.GetTempPath());
+            var dir = Directory.CreateDirectory(TempFile(""));
+            var path = Path.Combine(dir.FullName, "db.json");
+            new StoreManager().Save(new List<Substation> { Sample.Build("ПС А"), Sample.Build("ПС Б", ReportType.Полная) }, path);
+            var main = new MainControl();
+            main.OpenFile(path);
+            System.Threading.SynchronizationContext.SetSynchronizationContext(null);
+
+            main.CreateCommon(false).Wait();
+
+            Assert.True(File.Exists(Path.Combine(dir.FullName, "db_Шаблоны.xlsx")));
+            Assert.StartsWith("Готово за 00:00:", main.status.Text);
+        }
+
         static DevExpress.XtraTreeList.TreeList TreeOf(object control) =>
             (DevExpress.XtraTreeList.TreeList)control.GetType().GetField("treeList1", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(control);
     }
