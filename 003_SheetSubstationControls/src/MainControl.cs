@@ -23,7 +23,7 @@ namespace SheetSubstation
     internal readonly ConnectControl connectControl = new ConnectControl { Dock = DockStyle.Fill };
     internal readonly BreakerControl breakerControl = new BreakerControl { Dock = DockStyle.Fill };
     internal readonly PropertyGrid propertyGrid = new PropertyGrid { Dock = DockStyle.Fill };
-    internal readonly ToolStripLabel status = new ToolStripLabel();
+    internal readonly ToolStripStatusLabel status = new ToolStripStatusLabel();
     internal List<Substation> substations = new List<Substation>();
     Substation current;
     object selected;
@@ -41,7 +41,6 @@ namespace SheetSubstation
       tools.Items.Add("Общий шаблон", null, (s, e) => CreateCommon(false));
       tools.Items.Add("Общая ведомость", null, (s, e) => CreateCommon(true));
       tools.Items.Add("Отмена", null, (s, e) => cancel?.Cancel());
-      tools.Items.Add(status);
 
       // SubstationControl sits two levels deep (SplitterPanel, SplitContainer): its wait form
       // uses Parent.Parent.
@@ -56,8 +55,12 @@ namespace SheetSubstation
       split.Panel2.Controls.Add(right);
       Controls.Add(split);
       Controls.Add(tools);
+      Controls.Add(new StatusStrip { Items = { status } });
 
       substationControl.IndexChanged += (s, index) => ShowSubstation(index);
+      // Coming back to the substations shows the shown substation again, as a click on the node
+      // that already has the focus changes nothing.
+      substationControl.Enter += (s, e) => propertyGrid.SelectedObject = current;
       connectControl.SelectedItemChanged += (s, item) => propertyGrid.SelectedObject = selected = item;
       breakerControl.SelectedItemChanged += (s, item) => propertyGrid.SelectedObject = item;
       breakerControl.AddBreaker += (s, e) => AddBreaker();
