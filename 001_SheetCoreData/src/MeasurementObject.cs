@@ -506,15 +506,18 @@ namespace Sheet.Core.Data
 								{
 									case eCalcType.I:
 										// When a quantity is disabled in the full layout, get_ic_*
-										// returns null and that term is written without a column
-										// letter.
-										result[i] = result[i] + Globals.ColChar(((Connection)line).get_ic_I(RT, i)) + ((Connection)line).get_ir_I(RT, i) + "+";
+										// returns null: the line has no column for it and adds no
+										// term.
+										if (((Connection)line).get_ic_I(RT, i) != null)
+											result[i] = result[i] + Globals.ColChar(((Connection)line).get_ic_I(RT, i)) + ((Connection)line).get_ir_I(RT, i) + "+";
 										break;
 									case eCalcType.P:
-										result[i] = result[i] + Globals.ColChar(((Connection)line).get_ic_P(RT, i)) + ((Connection)line).get_ir_I(RT, i) + "+";
+										if (((Connection)line).get_ic_P(RT, i) != null)
+											result[i] = result[i] + Globals.ColChar(((Connection)line).get_ic_P(RT, i)) + ((Connection)line).get_ir_I(RT, i) + "+";
 										break;
 									case eCalcType.Q:
-										result[i] = result[i] + Globals.ColChar(((Connection)line).get_ic_Q(RT, i)) + ((Connection)line).get_ir_I(RT, i) + "+";
+										if (((Connection)line).get_ic_Q(RT, i) != null)
+											result[i] = result[i] + Globals.ColChar(((Connection)line).get_ic_Q(RT, i)) + ((Connection)line).get_ir_I(RT, i) + "+";
 										break;
 								}
 							}

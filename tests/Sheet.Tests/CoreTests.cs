@@ -163,6 +163,8 @@ namespace Sheet.Tests
             Assert.Equal(new[] { "=E8+H8", "=E9+H9" }, bb.calc_sum_formula(eCalcType.P, ReportType.Полная));
             c2.ExistI = false;
             Assert.Equal("=F8+H8", bb.calc_sum_formula(eCalcType.Q, ReportType.Полная)[0]);
+            c2.ExistP = false;
+            Assert.Equal("=E8", bb.calc_sum_formula(eCalcType.P, ReportType.Полная)[0]);
             bb.CalcNagr = false;
             Assert.Equal("=0-0", bb.calc_sum_formula(eCalcType.P)[1]);
         }
