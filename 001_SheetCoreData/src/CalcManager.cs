@@ -54,14 +54,14 @@ namespace Sheet.Core.Data
                         }
                     case eCalcType.PQ:
                         {
-                            // When P is effectively zero, the current is set to 0 and the tangent
-                            // is forced to 1 instead of being divided by zero. These values are
-                            // stored in the row as they are.
-                            if (me.P[i].Value < 0.00001)
+                            // When P is effectively zero (either sign), the load is purely
+                            // reactive: the angle is ±90° and the current comes from Q alone, 0
+                            // when Q is 0 too. A negative P (reverse flow) is computed as any other.
+                            if (Math.Abs(me.P[i].Value) < 0.00001)
                             {
-                                me.I[i] = 0;
-                                me.Phi[i] = 0;
-                                me.tgPhi[i] = 1;
+                                me.I[i] = me.Q[i].Value == 0 ? 0 : (Math.Abs(me.Q[i].Value) / (me.U[i] * Math.Sqrt(3))) * 1000;
+                                me.Phi[i] = Math.Sign(me.Q[i].Value) * Math.PI / 2;
+                                me.tgPhi[i] = Math.Tan(me.Phi[i].Value);
                             }
                             else
                             {
@@ -100,10 +100,10 @@ namespace Sheet.Core.Data
                             break;
                         }
                     // When all of I, P and Q are present, none of them is recomputed. Only the
-                    // angle is derived. A near-zero P falls back to a tangent of 0.4.
+                    // angle is derived. A near-zero P (either sign) falls back to a tangent of 0.4.
                     case eCalcType.IPQ:
                         {
-                            if (me.P[i].Value < 0.00001)
+                            if (Math.Abs(me.P[i].Value) < 0.00001)
                             {
                                 me.tgPhi[i] = 0.4;
                             }

@@ -113,7 +113,8 @@ namespace Sheet.Tests
         [InlineData(null, 2.0, null, eCalcType.P, 124.37, 2.0, 0.8)]
         [InlineData(null, null, 0.8, eCalcType.Q, 124.37, 2.0, 0.8)]
         [InlineData(50.0, 2.0, 1.0, eCalcType.IPQ, 50.0, 2.0, 1.0)]
-        [InlineData(null, 0.0, 1.0, eCalcType.PQ, 0.0, 0.0, 1.0)]
+        [InlineData(null, 0.0, 1.0, eCalcType.PQ, 57.74, 0.0, 1.0)]
+        [InlineData(null, -2.0, 1.0, eCalcType.PQ, -129.1, -2.0, 1.0)]
         [InlineData(null, null, null, eCalcType.empty, 0.0, 0.0, 0.0)]
         public void Calc_Full_PerHourFromNulls(double? i, double? p, double? q, eCalcType type, double ei, double ep, double eq)
         {
