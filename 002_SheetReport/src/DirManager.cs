@@ -29,8 +29,10 @@ namespace Sheet.Report
             {
                 label = Dir1.Replace(Dir2, "").TrimStart(new char[1] { '\\' });
             }
-            // Every occurrence of the extension text is removed, not just the trailing one.
-            label = label.Replace(referenceURI.Extension, "");
+            // Every occurrence of the extension text is removed, not just the trailing one. A
+            // path with no extension keeps its tail as it is.
+            if (referenceURI.Extension != "")
+                label = label.Replace(referenceURI.Extension, "");
 
             return label;
 

@@ -296,22 +296,22 @@ namespace Sheet.Report
             int cnt = 0;
             if (el.ExistI)
             {
-                HighLightCellBorder(_ws, _ir, _ic, Color);
+                HighLightCellBorder(_ws, _ir, _ic + cnt, Color);
                 cnt++;
             }
             if (el.ExistP)
             {
-                HighLightCellBorder(_ws, _ir, _ic, Color);
+                HighLightCellBorder(_ws, _ir, _ic + cnt, Color);
                 cnt++;
             }
             if (el.ExistQ)
             {
-                HighLightCellBorder(_ws, _ir, _ic, Color);
+                HighLightCellBorder(_ws, _ir, _ic + cnt, Color);
                 cnt++;
             }
             if (el.ExistU)
             {
-                HighLightCellBorder(_ws, _ir, _ic, Color);
+                HighLightCellBorder(_ws, _ir, _ic + cnt, Color);
                 cnt++;
             }
 

@@ -51,7 +51,7 @@ namespace Sheet.Report
         
         /// <summary>
         /// Builds a single-sheet report for one substation and saves a copy to di when di is given.
-        /// Without di, the workbook is only built in Excel.
+        /// Without di, the workbook is only built in Excel. A hidden Excel is closed either way.
         /// </summary>
         public void CreateReport(Substation substation, DateTime date, bool visible, DirectoryInfo di = null)
         {
@@ -85,15 +85,14 @@ namespace Sheet.Report
                     // SaveCopyAs writes the file but leaves the workbook open in Excel, so a
                     // visible instance stays usable for the user.
                     oWB.SaveCopyAs(filePath);
+                }
 
-                    //Очищаем экземпляр Excel и освобождаем память
-                    if (!visible)
-                    {
-                        oWB.Close(false, Type.Missing, Type.Missing);
-                        excelAppl.Quit();
-                        Marshal.ReleaseComObject(excelAppl);
-                    }
-
+                //Очищаем экземпляр Excel и освобождаем память
+                if (!visible)
+                {
+                    oWB.Close(false, Type.Missing, Type.Missing);
+                    excelAppl.Quit();
+                    Marshal.ReleaseComObject(excelAppl);
                 }
             }
             catch (Exception e)
@@ -104,7 +103,7 @@ namespace Sheet.Report
 
         /// <summary>
         /// Vertical-layout variant. Excel stays hidden while the sheet is written and is shown only
-        /// after saving.
+        /// after it is written and saved.
         /// </summary>
         public void CreateReportVertical(Substation substation, DateTime date, bool visible, DirectoryInfo di = null)
         {
@@ -134,20 +133,18 @@ namespace Sheet.Report
                 // SaveCopyAs writes the file but leaves the workbook open in Excel, so a visible
                 // instance stays usable for the user.
                 oWB.SaveCopyAs(filePath);
+            }
 
+            // Excel is shown only after the sheet is fully written and saved.
+            excelAppl.Visible = visible;
 
-                // Excel is shown only after the sheet is fully written and saved.
-                excelAppl.Visible = visible;
-
-                //Очищаем экземпляр Excel и освобождаем память
-                if (!visible)
-                {
-                    oWB.Close(false, Type.Missing, Type.Missing);
-                    excelAppl.DisplayAlerts = false;
-                    excelAppl.Quit();
-                    Marshal.ReleaseComObject(excelAppl);
-                }
-
+            //Очищаем экземпляр Excel и освобождаем память
+            if (!visible)
+            {
+                oWB.Close(false, Type.Missing, Type.Missing);
+                excelAppl.DisplayAlerts = false;
+                excelAppl.Quit();
+                Marshal.ReleaseComObject(excelAppl);
             }
         }
 
@@ -187,18 +184,17 @@ namespace Sheet.Report
                 {
                     string filePath = Path.Combine(di.FullName, substation.Name + ".xlsx");
                     oWB.SaveCopyAs(filePath);
+                }
 
+                excelApp.Visible = visible;
 
-                    excelApp.Visible = visible;
-
-                    //Очищаем экземпляр Excel и освобождаем память
-                    if (!visible)
-                    {
-                        oWB.Close(false, Type.Missing, Type.Missing);
-                        excelApp.DisplayAlerts = false;
-                        excelApp.Quit();
-                        Marshal.ReleaseComObject(excelApp);
-                    }
+                //Очищаем экземпляр Excel и освобождаем память
+                if (!visible)
+                {
+                    oWB.Close(false, Type.Missing, Type.Missing);
+                    excelApp.DisplayAlerts = false;
+                    excelApp.Quit();
+                    Marshal.ReleaseComObject(excelApp);
                 }
             }
             catch (Exception e)
@@ -378,10 +374,12 @@ namespace Sheet.Report
 
                 for (int i = 0; i < substations.Count; i++)
                 {
-                    // On cancellation nothing is saved, and finish is still reported with the
-                    // elapsed time.
+                    // On cancellation nothing is saved and Excel is closed, and finish is still
+                    // reported with the elapsed time.
                     if (cancellationToken.IsCancellationRequested)
                     {
+                        oWB.Close(false, Type.Missing, Type.Missing);
+                        excelApp.Quit();
                         TimeSpan timeSpans = DateTime.Now - oStartDateTime;
                         FinishNotify?.Invoke(timeSpans);
                         return;
@@ -412,23 +410,26 @@ namespace Sheet.Report
 
 
                     oWB.SaveCopyAs(filePath);
+                }
 
-                    //Очищаем экземпляр Excel и освобождаем память
-                    if (!visible)
-                    {
-                        oWB.Close(false, Type.Missing, Type.Missing);
-                        // DisplayAlerts Specifies whether or not to display alerts while a macro is running.
-                        excelApp.DisplayAlerts = false;
-                        excelApp.Quit();
-                        Marshal.ReleaseComObject(excelApp);
-                    }
+                // Excel is shown only after the workbook is fully written and saved.
+                excelApp.Visible = visible;
 
-                    if (!string.IsNullOrWhiteSpace(filePath))
-                    {
-                        // The saved file is opened with its associated application once it exists
-                        // on disk.
-                        Process.Start(filePath);
-                    }
+                //Очищаем экземпляр Excel и освобождаем память
+                if (!visible)
+                {
+                    oWB.Close(false, Type.Missing, Type.Missing);
+                    // DisplayAlerts Specifies whether or not to display alerts while a macro is running.
+                    excelApp.DisplayAlerts = false;
+                    excelApp.Quit();
+                    Marshal.ReleaseComObject(excelApp);
+                }
+
+                if (!string.IsNullOrWhiteSpace(filePath))
+                {
+                    // The saved file is opened with its associated application once it exists
+                    // on disk.
+                    Process.Start(filePath);
                 }
 
                 TimeSpan oEndTimeSpan = DateTime.Now - oStartDateTime;
@@ -438,6 +439,7 @@ namespace Sheet.Report
             catch (Exception e)
             {
                 System.Windows.Forms.MessageBox.Show("Error: " + e.Message + " Line: " + e.Source, "Error");
+                throw;
             }
             finally
             {
@@ -536,6 +538,11 @@ namespace Sheet.Report
                 {
                     if (cancellationToken.IsCancellationRequested)
                     {
+                        if (!visible)
+                        {
+                            _oWBSelf.Close(false, Type.Missing, Type.Missing);
+                            _excelAppl.Quit();
+                        }
                         TimeSpan timeSpans = DateTime.Now - oStartDateTime;
                         FinishNotify?.Invoke(timeSpans);
                         return;
@@ -584,19 +591,19 @@ namespace Sheet.Report
                 if (di != null)
                 {
                     _oWBSelf.Save();
+                }
 
-                    if (!visible)
-                    {
-                        _oWBSelf.Close(false, Type.Missing, Type.Missing);
-                        _excelAppl.DisplayAlerts = false;
-                        _excelAppl.Quit();
-                        Marshal.ReleaseComObject(_excelAppl);
-                    }
+                if (!visible)
+                {
+                    _oWBSelf.Close(false, Type.Missing, Type.Missing);
+                    _excelAppl.DisplayAlerts = false;
+                    _excelAppl.Quit();
+                    Marshal.ReleaseComObject(_excelAppl);
+                }
 
-                    if (!string.IsNullOrWhiteSpace(filePath))
-                    {
-                        Process.Start(filePath);
-                    }
+                if (!string.IsNullOrWhiteSpace(filePath))
+                {
+                    Process.Start(filePath);
                 }
             
                 TimeSpan oEndTimeSpan = DateTime.Now - oStartDateTime;
@@ -605,6 +612,7 @@ namespace Sheet.Report
             catch (Exception e)
             {
                 System.Windows.Forms.MessageBox.Show("Error: " + e.Message + " Line: " + e.Source, "Error");
+                throw;
             }
             finally
             {
@@ -745,6 +753,7 @@ namespace Sheet.Report
             catch (Exception ex)
             {
                 System.Windows.Forms.MessageBox.Show("Error: " + ex.Message + " Line: " + ex.Source, "Error");
+                throw;
             }
             finally
             {
@@ -796,8 +805,8 @@ namespace Sheet.Report
                 }
                 else
                 {
-                    // Substations of any other report type are not read, and the file is left open
-                    // until the finally block releases it.
+                    // Substations of any other report type are not read; the finally block closes
+                    // the file.
                     return;
                 }
 
@@ -825,9 +834,6 @@ namespace Sheet.Report
 
                     }
                 }
-
-                oWB.Close();
-                xlApp.Quit();
             }
             catch (Exception e)
             {
@@ -835,6 +841,8 @@ namespace Sheet.Report
             }
             finally
             {
+                if (oWB != null) oWB.Close();
+                if (xlApp != null) xlApp.Quit();
 
                 //unlock file
                 if (xlApp != null) Marshal.ReleaseComObject(xlApp);
@@ -871,6 +879,8 @@ namespace Sheet.Report
                 System.Console.WriteLine("text: {0}, address: {1}", hl.TextToDisplay, hl.Address);
             }
 
+            oWB.Close(false, Type.Missing, Type.Missing);
+            excelAppl.Quit();
 
             if (excelAppl != null) Marshal.ReleaseComObject(excelAppl);
             if (oWB != null) Marshal.ReleaseComObject(oWB);

@@ -165,8 +165,8 @@ namespace Sheet.Report
 			// For each pair of windings whose busbars have the same rating, an hour where one
 			// winding reads zero and the other does not has its imbalance moved to the reading
 			// winding. The subtrahend part of the formula is appended and the values are summed,
-			// then the zero side is set to "=0" and 0.0. Any exception is only traced, so a
-			// failure in one pair stops the rest without being reported to the caller.
+			// then the zero side is set to "=0" and 0.0. Any exception is traced and passed on
+			// to the caller.
 			try
 			{
 				foreach (WindingTransformer WT in tr1.Container)
@@ -252,6 +252,7 @@ namespace Sheet.Report
 			catch (Exception ex)
 			{
 				Trace.WriteLine(ex.ToString());
+				throw;
 			}
 
 		}

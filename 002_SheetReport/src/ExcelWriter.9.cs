@@ -99,15 +99,18 @@ namespace Sheet.Report
                 {
                     try
                     {
+                        value = null;
                         switch (RT)
                         {
                             case ReportType.Краткая:
-                                dValue = ws.Cells[ir, ic + 1 + k * 4].Value;
+                                value = ws.Cells[ir, ic + 1 + k * 4].Value;
                                 break;
                             case ReportType.Полная:
-                                dValue = ws.Cells[ir + k, ic + 1].Value;
+                                value = ws.Cells[ir + k, ic + 1].Value;
                                 break;
                         }
+                        // Text cells are converted to numbers, as for the voltage.
+                        dValue = value is string ? Convert.ToDouble(value) : value;
                     }
                     catch (System.Exception )
                     {
@@ -126,15 +129,17 @@ namespace Sheet.Report
                 {
                     try
                     {
+                        value = null;
                         switch (RT)
                         {
                             case ReportType.Краткая:
-                                dValue = ws.Cells[ir, ic + 2 + k * 4].Value;
+                                value = ws.Cells[ir, ic + 2 + k * 4].Value;
                                 break;
                             case ReportType.Полная:
-                                dValue = ws.Cells[ir + k, ic + 2].Value;
+                                value = ws.Cells[ir + k, ic + 2].Value;
                                 break;
                         }
+                        dValue = value is string ? Convert.ToDouble(value) : value;
                     }
                     catch (System.Exception )
                     {

@@ -31,10 +31,10 @@ namespace Sheet.Report
         public const int TotalHours = 24;
         /// <summary>
         /// The layout is chosen once from substation.Report and then applied to every sheet in the
-        /// workbook. Any report type other than Vertical or Full throws before any sheet is
-        /// written.
+        /// workbook. Any report type other than Краткая or Полная throws to the caller before any
+        /// sheet is written.
         /// </summary>
-        public static async void CreateReport_wb(_Workbook wb, Substation substation )
+        public static void CreateReport_wb(_Workbook wb, Substation substation )
         {
             switch (substation.Report)
             {

@@ -104,7 +104,7 @@ namespace Sheet.Report
             if (myKey != null)
             {
                 RespondStr = myKey.GetValue("InstallPath", "").ToString();
-
+                myKey.Close();
             }
 
             return RespondStr;

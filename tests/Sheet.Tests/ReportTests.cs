@@ -131,6 +131,7 @@ namespace Sheet.Tests
             var dbz = Path.Combine(baseDir.FullName, "p", "f.dbz");
 
             Assert.Equal(@"b\c", DirManager.DirDif(@"C:\a", @"C:\a\b\c.dbz"));
+            Assert.Equal(@"b\c", DirManager.DirDif(@"C:\a", @"C:\a\b\c"));
             Assert.Equal(dbz, DirManager.DirDif(" ", dbz));
             var t = DirManager.CreateDir(baseDir.FullName, dbz, DirManager.DirName.SHABLON, ReportType.Краткая);
             var r = DirManager.CreateDir(baseDir.FullName, dbz, DirManager.DirName.RESULT, ReportType.Полная);

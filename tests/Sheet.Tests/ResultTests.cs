@@ -149,9 +149,12 @@ namespace Sheet.Tests
         public void ReadReportItog_ReadsBusbarsOfBothForms()
         {
             var s = Build("ПС Ч", ReportType.Краткая);
-            new ExcelManager().ReadReportItog(s, Fill(s, ("G6", 115), ("E6", 20), ("F6", 8), ("K6", 116), ("G9", 10.4)));
+            var file = Fill(s, ("G6", 115), ("E6", 20), ("K6", 116), ("G9", 10.4));
+            using (var wb = new XLWorkbook(file)) { wb.Worksheet(1).Cell("F6").SetValue("8"); wb.Save(); }  // typed as text
+            new ExcelManager().ReadReportItog(s, file);
             Assert.Equal(new double?[] { 115, 116, 114 }, s.Container[0].Container[0].U);
             Assert.Equal(new double?[] { 20, 0, 0 }, s.Container[0].Container[0].P);
+            Assert.Equal(new double?[] { 8, 0, 0 }, s.Container[0].Container[0].Q);
             Assert.Equal(10.4, s.Container[1].Container[0].U[0]);
 
             var f = Build("ПС Ч2", ReportType.Полная);
