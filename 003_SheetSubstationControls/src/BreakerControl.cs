@@ -20,8 +20,7 @@ namespace SheetSubstation.Controls
       InitializeComponent();
       //
       treeList1.OptionsView.ShowTreeLines = DevExpress.Utils.DefaultBoolean.True;
-      // Style is set by its raw number, so the value is taken as it stands.
-      treeList1.OptionsView.TreeLineStyle = (DevExpress.XtraTreeList.LineStyle)12;
+      treeList1.OptionsView.TreeLineStyle = DevExpress.XtraTreeList.LineStyle.Solid;
       treeList1.FocusedNodeChanged += TreeList1_FocusedNodeChanged;
     }
 
@@ -57,10 +56,9 @@ namespace SheetSubstation.Controls
       var nodeL = treeList1.FocusedNode;
       if (nodeL != null)
       {
-        // If the record does not implement IElementCore, element is null and the message below
-        // throws.
+        // A record that does not implement IElementCore is not deleted and shows no prompt.
         IElementCore element = treeList1.GetDataRecordByNode(nodeL) as IElementCore;
-        if (DevExpress.XtraEditors.XtraMessageBox.Show($"Вы действительно хотите удалить \"{element.Name}\"?", $"Удалить {element.ClassName}", MessageBoxButtons.YesNo, MessageBoxIcon.Hand) == DialogResult.Yes)
+        if (element != null && DevExpress.XtraEditors.XtraMessageBox.Show($"Вы действительно хотите удалить \"{element.Name}\"?", $"Удалить {element.ClassName}", MessageBoxButtons.YesNo, MessageBoxIcon.Hand) == DialogResult.Yes)
         {
           // DeleteNode can throw from the bound source; the error is shown and the tree is left as
           // it is.

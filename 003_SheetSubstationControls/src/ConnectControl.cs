@@ -33,8 +33,9 @@ namespace SheetSubstation.Controls
         }
         public void AddBusBar()
         {
-            // Like AddElement, this reads Nodes from the focused node without a null check.
+            // Like AddElement, this does nothing when no node is focused.
             var node = treeList1.FocusedNode;
+            if (node == null) return;
             var VoltageLevelIndex = node.Nodes.Count;
             if (treeList1.GetDataRecordByNode(node) is VoltageLevel lvl)
             {
@@ -90,8 +91,8 @@ namespace SheetSubstation.Controls
         private void AddElement(MeasurmentElement elem)
         {
             var node = treeList1.FocusedNode;
-            // Assumes a focused node. With none focused, node is null and this line throws before
-            // any check.
+            // With no focused node there is no busbar, and nothing is added.
+            if (node == null) return;
             var BusBarIndex = node.Nodes.Count;
             var bb = treeList1.GetDataRecordByNode(node) as Busbar;
             // A focused element sits one level below its busbar, so the parent's child count gives

@@ -64,7 +64,7 @@ namespace SheetSubstation.Controls
       this.colVoltage.FieldName = "voltage_class";
       this.colVoltage.Name = "colVoltage";
       this.colVoltage.Visible = true;
-      this.colVoltage.VisibleIndex = 0;
+      this.colVoltage.VisibleIndex = 1;
       this.colVoltage.Width = 20;
       // 
       // colName
@@ -73,7 +73,7 @@ namespace SheetSubstation.Controls
       this.colName.FieldName = nameName;
       this.colName.Name = "colName";
       this.colName.Visible = true;
-      this.colName.VisibleIndex = 1;
+      this.colName.VisibleIndex = 2;
       this.colName.Width = 108;
       // 
       // colReport
@@ -82,7 +82,7 @@ namespace SheetSubstation.Controls
       this.colReport.FieldName = nameReport;
       this.colReport.Name = "colReport";
       this.colReport.Visible = true;
-      this.colReport.VisibleIndex = 2;
+      this.colReport.VisibleIndex = 3;
       this.colReport.Width = 45;
       // 
       // SubstationControl

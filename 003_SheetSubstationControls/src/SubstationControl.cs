@@ -287,16 +287,25 @@ namespace SheetSubstation.Controls
         
         DevExpress.Utils.Menu.DXMenuItem miReportFull = new DevExpress.Utils.Menu.DXMenuItem("Создать шаблон (полный)", (snd, ea) =>
           {
-            // The wait form is closed only after the call returns normally. CreateReport can
-            // throw, and then the wait form stays open.
+            // The wait form is closed whether or not CreateReport throws; an error is shown.
             DevExpress.XtraSplashScreen.SplashScreenManager.ShowDefaultWaitForm
             (
               Parent.Parent.FindForm(),
               true, true,
               "Подождите", "Формирование шаблона..."
             );
-            CreateReport(ReportType.Полная);
-            DevExpress.XtraSplashScreen.SplashScreenManager.CloseDefaultWaitForm();
+            try
+            {
+              CreateReport(ReportType.Полная);
+            }
+            catch (Exception ex)
+            {
+              DevExpress.XtraEditors.XtraMessageBox.Show(ex.Message, "Ошибка", MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
+            finally
+            {
+              DevExpress.XtraSplashScreen.SplashScreenManager.CloseDefaultWaitForm();
+            }
           }
         );
         miReportFull.ImageOptions.SvgImage = Properties.Resources.Excel_FULL;
@@ -310,8 +319,18 @@ namespace SheetSubstation.Controls
               true, true,
               "Подождите", "Формирование шаблона..."
             );
-            CreateReport(ReportType.Краткая);
-            DevExpress.XtraSplashScreen.SplashScreenManager.CloseDefaultWaitForm();
+            try
+            {
+              CreateReport(ReportType.Краткая);
+            }
+            catch (Exception ex)
+            {
+              DevExpress.XtraEditors.XtraMessageBox.Show(ex.Message, "Ошибка", MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
+            finally
+            {
+              DevExpress.XtraSplashScreen.SplashScreenManager.CloseDefaultWaitForm();
+            }
           }
         );
         // The icon is loaded from MainControl's resources, so renaming that resource key breaks

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
+using System.Linq;
 using Microsoft.Win32;
 using Sheet.Core.Data;
 using SheetSubstation;
@@ -118,6 +119,47 @@ namespace Sheet.Tests
 
             Assert.True(File.Exists(Path.Combine(dir.FullName, "db_Шаблоны.xlsx")));
             Assert.StartsWith("Готово за 00:00:", main.status.Text);
+        }
+
+        [Fact]
+        public void AddConnection_WithNoNodeFocused_AddsNothing()
+        {
+            var control = new SheetSubstation.Controls.ConnectControl { DataSource = new List<VoltageLevel>() };
+            control.AddConnection();
+            control.AddBusBar();
+        }
+
+        [Fact]
+        public void TemplateMenu_OnError_ShowsItAndClosesWaitForm()
+        {
+            SetRoot(Path.GetTempPath());
+            var path = TempFile(".json");
+            new StoreManager().Save(new List<Substation> { Sample.Build("ПС А") }, path);
+            var main = new MainControl();
+            main.OpenFile(path);
+            main.substationControl.root_dir = "";   // no root folder: the template folder can't be made
+            var tree = main.substationControl.treeList1;
+            var args = new DevExpress.XtraTreeList.PopupMenuShowingEventArgs();
+            args.GetType().GetProperty("Menu").SetValue(args, new DevExpress.XtraTreeList.Menu.TreeListNodeMenu(tree.Nodes[0]));
+            main.substationControl.GetType().GetMethod("TreeList1_PopupMenuShowing", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(main.substationControl, new object[] { tree, args });
+            var shown = new List<string>();
+            var timer = new System.Windows.Forms.Timer { Interval = 200 };
+            timer.Tick += (s, e) =>
+            {
+                foreach (var f in System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().Where(f => f.Modal).ToList())
+                {
+                    shown.Add(f.Text);
+                    f.Close();
+                }
+            };
+            timer.Start();
+
+            foreach (var caption in new[] { "Создать шаблон (полный)", "Создать шаблон (краткий)" })
+                args.Menu.Items.Single(m => m.Caption == caption).PerformClick();
+
+            timer.Stop();
+            Assert.Equal(new[] { "Ошибка", "Ошибка" }, shown);
+            Assert.DoesNotContain(System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>(), f => f.Text == "Подождите");
         }
 
         static DevExpress.XtraTreeList.TreeList TreeOf(object control) =>
